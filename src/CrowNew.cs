@@ -54,9 +54,8 @@ public class CrowNew : MonoBehaviour {
 			{
 				if(enableAnimations)
 				 	Peck(Random.Range(1,3));
-				// Adds to the previous time rather than to Time.time, so after a long flight
-				// several pecks fire on successive frames until it catches up.
-				nextPeckTime += Random.Range(2f,14f);
+				// The next peck comes 2 to 14 seconds from now.
+				nextPeckTime = Time.time + Random.Range(2f,14f);
 			}
 		}
 		
@@ -69,8 +68,8 @@ public class CrowNew : MonoBehaviour {
 	
 	void Peck(int pecks)
 	{
-		// Random.Range(1,3) gives 1 or 2, so this queues 0 or 1 extra peck before idle.
-		for(int i=1;i<pecks;i++)
+		// Random.Range(1,3) gives 1 or 2, so this queues 1 or 2 pecks before idle.
+		for(int i=0;i<pecks;i++)
 		{
 			model.ChangeAnim("peck",true);
 		}

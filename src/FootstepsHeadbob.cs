@@ -56,5 +56,6 @@ public class FootstepsHeadbob : MonoBehaviour
     }
     void PlayFootsteps()
     {
+        audio.PlayOneShot(footsteps[Random.Range(0, footsteps.Length)], .15f);
     }
 }

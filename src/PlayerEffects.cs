@@ -113,6 +113,7 @@ public class PlayerEffects : MonoBehaviour
         shakeParticles.emit = false;
         shakeParticles.audio.Stop();
         shakeParticles.audio.volume = 0;
+        blockHeadbob = false;
         // Ending the loop puts the camera back where the shake began.
         transform.localPosition = startPos;
     }

@@ -6,13 +6,14 @@ public class ScriptedFall : MonoBehaviour
     {
         if (c.tag == "Player")
         {
-            // Sets gravity, damps velocity, places the player 1.5 units above the trigger, then
-            // turns the view so the floor faces against the new gravity.
+            // Sets gravity, damps velocity, places the player 1.5 units above the trigger when
+            // scriptedTeleport is set, then turns the view so the floor faces against the new gravity.
             Physics.gravity = scriptedGravity;
             Rigidbody r = c.GetComponent<Rigidbody>();
             // Adds a force of 0.75 times velocity, opposite to it.
             r.AddForce(r.velocity * -.75f);
-            c.transform.position = transform.position + (transform.up * 1.5f);
+            if (scriptedTeleport)
+                c.transform.position = transform.position + (transform.up * 1.5f);
             if (fireOnce)
                 collider.enabled = false;
             if (checkpoint)

@@ -222,6 +222,7 @@ public class Vvvvvv : MonoBehaviour
     {
         if (grounded)
         {
+            crosshair.enabled = true;
             int result = GravitySwitchTest();
             float rangeProcess;
             // A hit point at the origin counts as no hit. With both ranges at 100 the divisor is
@@ -286,13 +287,13 @@ public class Vvvvvv : MonoBehaviour
 
             spinning = true;
 
-            float t = 0;
+            float t = .01f;
             float tMax;
 
             if (snapCamDown)
             {
-                // The loop runs while t ≤ tMax/100 in 0.01 steps: 30 gives about 30 steps of
-                // angle/30, 15 gives about 15.
+                // The loop runs while t ≤ tMax/100 in 0.01 steps from 0.01: 30 gives 30 steps of
+                // angle/30, 15 gives 15.
                 tMax = 30f;
             }
             else
