@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -10,7 +11,9 @@ public static class Program
 {
     static string job;
 
-    static void Show(string what, object value) { Console.WriteLine("[" + job + "] " + what + ": " + value); }
+    static void Show(string what, params object[] values) { Console.WriteLine("[" + job + "] " + what + ": " + string.Join(", ", values)); }
+
+    static string Last(Component c) { return c.audio.played.Last().name; }
 
     static Level Begin(string name)
     {
@@ -22,14 +25,14 @@ public static class Program
 
     public static void Main()
     {
-        Func<Level>[] jobs = { Walk, MouseLook, Aim, GravitySwitch, FloorAlignment, PlayerEffects, FootstepsHeadbob,
+        Action[] jobs = { Walk, MouseLook, Aim, GravitySwitch, FloorAlignment, PlayerEffects, FootstepsHeadbob,
             Checkpoints, Souvenirs, NarrativeText, Puzzles, CrowFlock, SingleCrow, Carry, Push, ScriptedFall,
             SkyboxZones, SkyAndHaze, ImpactSounds };
-        foreach (Func<Level> a in jobs)
+        foreach (Action a in jobs)
             a();
     }
 
-    public static Level Walk()
+    public static void Walk()
     {
         Level l = Begin("1 Walk");
         Input.SetAxis("Vertical", 1);
@@ -44,23 +47,22 @@ public static class Program
         l.Fly(new Vector3(0, .5f, 0), 9);
         Show("fallDistance before landing", l.walker.fallDistance);
         l.Fly(Vector3.zero, 1);
-        Show("grounded, fallDistance after landing", l.walker.grounded + ", " + l.walker.fallDistance);
-        Show("landing sound (OnLandedFall)", l.effects.audio.played[l.effects.audio.played.Count - 1].name);
-        return l;
+        Show("grounded, fallDistance after landing", l.walker.grounded, l.walker.fallDistance);
+        Show("landing sound (OnLandedFall)", Last(l.effects));
     }
 
-    public static Level MouseLook()
+    public static void MouseLook()
     {
         Level l = Begin("2 Mouse look");
         Input.SetAxis("Mouse X", 2);
         Input.SetAxis("Mouse Y", 2);
         l.Step();
-        Show("body yaw, camera pitch", l.player.transform.localEulerAngles.y + ", " + l.cam.transform.localEulerAngles.x);
+        Show("body yaw, camera pitch", l.player.transform.localEulerAngles.y, l.cam.transform.localEulerAngles.x);
         Input.SetAxis("Mouse X", 0);
         Input.SetAxis("Mouse Y", 20);
         l.Step();
         Input.SetAxis("Mouse Y", 0);
-        Show("pitch clamped to maximumY", l.lookY.rotationY + ", camera x " + l.cam.transform.localEulerAngles.x);
+        Show("pitch clamped to maximumY, camera x", l.lookY.rotationY, l.cam.transform.localEulerAngles.x);
         l.Click("Invert Y");
         Show("camera x after Invert Y", l.cam.transform.localEulerAngles.x);
         Input.SetButton("Invert Y Gamepad", true);
@@ -75,31 +77,30 @@ public static class Program
         l.lookY.enabled = false;
         l.lookY.enabled = true;
         Show("rotationY read back on re-enable", l.lookY.rotationY);
-        return l;
     }
 
-    public static Level Aim()
+    public static void Aim()
     {
         Level l = Begin("3 Aim");
         l.Step();
         SurfaceTester tester = l.vvvvvv.getSurfaceTester();
-        Show("reticule position, facing", tester.transform.position + ", " + tester.transform.forward);
-        Show("canGravitize untouched, crosshair", tester.canGravitize + ", " + l.crosshair.color);
+        Show("reticule position, facing", tester.transform.position, tester.transform.forward);
+        Show("canGravitize untouched, crosshair", tester.canGravitize, l.crosshair.color);
         l.TouchProbes(false);
         l.Step(2);
-        Show("canGravitize touched, test, crosshair", tester.canGravitize + ", " + l.vvvvvv.GravitySwitchTest() + ", " + l.crosshair.color);
+        Show("canGravitize touched, test, crosshair", tester.canGravitize, l.vvvvvv.GravitySwitchTest(), l.crosshair.color);
         Show("aiming aids when not aiming", tester.spike.enabled);
         Input.SetButton("Fire1", true);
         l.Step(2);
         Show("aiming aids while aiming", tester.spike.enabled);
         l.TouchProbes(true);
         l.Step(2);
-        Show("canGravitize under a veto, aids", tester.canGravitize + ", " + tester.spike.enabled);
+        Show("canGravitize under a veto, aids", tester.canGravitize, tester.spike.enabled);
         foreach (SurfaceTesterProbe p in tester.probes)
             if (p.vetoMode) p.gameObject.SendMessage("OnTriggerExit");
         l.player.transform.Rotate(new Vector3(0, 30, 0));
         l.Step(2);
-        Show("turned 30 degrees: test, crosshair", l.vvvvvv.GravitySwitchTest() + ", " + l.crosshair.color);
+        Show("turned 30 degrees: test, crosshair", l.vvvvvv.GravitySwitchTest(), l.crosshair.color);
         l.player.transform.Rotate(new Vector3(0, 150, 0));
         l.Step();
         Show("nothing aimed: reticule", tester.transform.position);
@@ -115,10 +116,9 @@ public static class Program
         l.player.transform.rotation = Quaternion.identity;
         l.Step(2);
         Show("surface tester when aiming again", l.vvvvvv.getSurfaceTester().transform.position);
-        return l;
     }
 
-    public static Level GravitySwitch()
+    public static void GravitySwitch()
     {
         Level l = Begin("4 Gravity switch");
         l.Step();
@@ -126,18 +126,18 @@ public static class Program
         l.Step();
         l.pushable.rigidbody.Sleep();
         l.Click("Fire1");
-        Show("gravity, its length", Physics.gravity + ", " + Physics.gravity.magnitude);
+        Show("gravity, its length", Physics.gravity, Physics.gravity.magnitude);
         Show("velocity after the impulse", l.player.rigidbody.velocity);
-        Show("shift sound", l.effects.audio.played[l.effects.audio.played.Count - 1].name);
+        Show("shift sound", Last(l.effects));
         Show("player up", l.player.transform.up);
         Show("crate woken", !l.pushable.rigidbody.IsSleeping());
         l.Fly(new Vector3(0, 1.6f, 20), 20);
-        Show("landing sound (OnLandedShift)", l.effects.audio.played[l.effects.audio.played.Count - 1].name);
+        Show("landing sound (OnLandedShift)", Last(l.effects));
         l.player.transform.position = new Vector3(0, 1.6f, 15);
         l.Step();
         Vector3 gravity = Physics.gravity;
         l.Click("Fire1");
-        Show("released airborne: sound, gravity kept", l.effects.audio.played[l.effects.audio.played.Count - 1].name + ", " + (Physics.gravity == gravity));
+        Show("released airborne: sound, gravity kept", Last(l.effects), Physics.gravity == gravity);
 
         l = Begin("4 Gravity switch");
         l.vvvvvv.newShiftMode = false;
@@ -146,24 +146,22 @@ public static class Program
         Input.SetButton("Fire1", true);
         l.Step(3);
         LineRenderer line = l.player.GetComponent<LineRenderer>();
-        Show("old mode: trajectory drawn, last point", line.enabled + ", " + line.positions[4]);
+        Show("old mode: trajectory drawn, last point", line.enabled, line.positions[4]);
         Input.SetButton("Fire1", false);
         l.Step();
         Show("old mode: gravity", Physics.gravity);
-        return l;
     }
 
-    public static Level FloorAlignment()
+    public static void FloorAlignment()
     {
         Level l = Begin("5 Floor alignment");
         l.player.transform.position = new Vector3(40, 1, 0);
         l.Step(20);
-        Show("player up, floor up", l.player.transform.up + ", " + l.tiltedFloor.transform.up);
-        Show("angle left, gravity", Vector3.Angle(l.player.transform.up, l.tiltedFloor.transform.up) + ", " + Physics.gravity);
-        return l;
+        Show("player up, floor up", l.player.transform.up, l.tiltedFloor.transform.up);
+        Show("angle left, gravity", Vector3.Angle(l.player.transform.up, l.tiltedFloor.transform.up), Physics.gravity);
     }
 
-    public static Level PlayerEffects()
+    public static void PlayerEffects()
     {
         Level l = Begin("6 Player effects");
         Input.SetAxis("Vertical", 1);
@@ -175,20 +173,19 @@ public static class Program
             high = Math.Max(high, l.cam.transform.localPosition.y);
         }
         Input.SetAxis("Vertical", 0);
-        Show("head bob between", low + " and " + high);
+        Show("head bob between", low, high);
         Show("footsteps played", l.effects.audio.played.Count);
         l.player.transform.position = new Vector3(0, 40, 0);
         l.Step();
         l.Fly(new Vector3(0, 10, 0), 10);
         ParticleEmitter shake = l.effects.shakeParticles;
-        Show("fall 30: shake particles, volume", shake.minEmission + ", " + shake.audio.volume);
+        Show("fall 30: shake particles, volume", shake.minEmission, shake.audio.volume);
         l.Fly(Vector3.zero, 5);
         l.Step();
-        Show("landing sound, camera dip", l.effects.audio.played[l.effects.audio.played.Count - 1].name + ", " + l.cam.transform.localPosition.y);
-        return l;
+        Show("landing sound, camera dip", Last(l.effects), l.cam.transform.localPosition.y);
     }
 
-    public static Level FootstepsHeadbob()
+    public static void FootstepsHeadbob()
     {
         Level l = Begin("7 Footsteps head bob");
         float low = 9, high = -9;
@@ -199,12 +196,11 @@ public static class Program
             low = Math.Min(low, l.headbob.transform.localPosition.y);
             high = Math.Max(high, l.headbob.transform.localPosition.y);
         }
-        Show("head bob between", low + " and " + high);
+        Show("head bob between", low, high);
         Show("footsteps played", l.headbob.audio.played.Count);
-        return l;
     }
 
-    public static Level Checkpoints()
+    public static void Checkpoints()
     {
         Level l = Begin("8 Checkpoints");
         l.player.transform.position = l.savePoint.transform.position;
@@ -216,12 +212,11 @@ public static class Program
         l.player.rigidbody.velocity = new Vector3(3, 0, 0);
         Physics.gravity = new Vector3(10, 0, 0);
         l.Click("Reset");
-        Show("after Reset: position, rotation", l.player.transform.position + ", " + l.player.transform.rotation);
-        Show("after Reset: gravity, velocity", Physics.gravity + ", " + l.player.rigidbody.velocity);
-        return l;
+        Show("after Reset: position, rotation", l.player.transform.position, l.player.transform.rotation);
+        Show("after Reset: gravity, velocity", Physics.gravity, l.player.rigidbody.velocity);
     }
 
-    public static Level Souvenirs()
+    public static void Souvenirs()
     {
         Level l = Begin("9 Souvenirs");
         trinketCollector t = l.trinkets[0];
@@ -233,8 +228,8 @@ public static class Program
         l.Enter(t);
         l.Enter(t);
         Transform text = t.transform.Find("Text Mesh");
-        Show("caption shown, souvenir hidden", text.renderer.enabled + ", " + !t.renderer.enabled);
-        Show("effects sound, souvenirs in Logic", t.transform.Find("Effects").audio.played[0].name + ", " + l.logic.trinkets.Count);
+        Show("caption shown, souvenir hidden", text.renderer.enabled, !t.renderer.enabled);
+        Show("effects sound, souvenirs in Logic", t.transform.Find("Effects").audio.played[0].name, l.logic.trinkets.Count);
         l.Step(25);
         Show("caption fading in", text.renderer.material.GetColor("_Color"));
         l.player.transform.position += new Vector3(0, 0, 15);
@@ -243,10 +238,9 @@ public static class Program
         Show("caption faces the camera", Vector3.Angle(text.forward, l.cam.transform.position - text.position));
         l.Click("Reset");
         Show("checkpoint at the souvenir", l.player.transform.position);
-        return l;
     }
 
-    public static Level NarrativeText()
+    public static void NarrativeText()
     {
         Level l = Begin("10 Narrative text");
         Light light = l.narrative.GetComponent<Light>();
@@ -254,59 +248,54 @@ public static class Program
         l.narrative.savePosition = true;
         l.player.transform.position = l.narrative.transform.position;
         l.Enter(l.narrative);
-        Show("text, at", l.narrativeText.text + ", " + l.narrativeText.transform.position);
-        Show("shown, sound, light", l.narrativeText.enabled + ", " + sound.played[0].name + ", " + light.enabled);
+        Show("text, at", l.narrativeText.text, l.narrativeText.transform.position);
+        Show("shown, sound, light", l.narrativeText.enabled, sound.played[0].name, light.enabled);
         l.Step(140);
         Show("shown after 2.8 s", l.narrativeText.enabled);
         l.Step(20);
-        Show("shown after 3.2 s, point kept", l.narrativeText.enabled + ", " + (l.narrative != null));
+        Show("shown after 3.2 s, point kept", l.narrativeText.enabled, l.narrative != null);
         l.player.transform.position = Vector3.zero;
         l.Click("Reset");
         Show("checkpoint at the point", l.player.transform.position);
-        return l;
     }
 
-    public static Level Puzzles()
+    public static void Puzzles()
     {
         Level l = Begin("11 Puzzles");
         Rigidbody piece = l.puzzle.transform.Find("Piece").rigidbody;
         Vector3 start = piece.transform.position;
         Show("piece hangs: useGravity", piece.useGravity);
         l.Enter(l.puzzle);
-        Show("entered: useGravity, woken, trigger", piece.useGravity + ", " + !piece.IsSleeping() + ", " + l.puzzle.collider.enabled);
+        Show("entered: useGravity, woken, trigger", piece.useGravity, !piece.IsSleeping(), l.puzzle.collider.enabled);
         piece.transform.position += new Vector3(0, -3, 0);
         piece.velocity = new Vector3(0, -5, 0);
         l.Click("Reset");
-        Show("after Reset: at start, useGravity, trigger", (piece.transform.position == start) + ", " + piece.useGravity + ", " + l.puzzle.collider.enabled);
-        return l;
+        Show("after Reset: at start, useGravity, trigger", piece.transform.position == start, piece.useGravity, l.puzzle.collider.enabled);
     }
 
-    public static Level CrowFlock()
+    public static void CrowFlock()
     {
         Level l = Begin("12 Crow flock");
         l.Enter(l.director);
-        Show("burst: sound, trigger, particles", l.director.audio.played.Count + ", " + l.director.collider.enabled + ", " + l.director.particleSystem.isPlaying);
+        Show("burst: sound, trigger, particles", l.director.audio.played.Count, l.director.collider.enabled, l.director.particleSystem.isPlaying);
         l.Step(51);
         Show("giant crow shown", l.director.giantCrow.enabled);
         l.Step(60);
         CrowNew[] crows = Crows();
-        Show("crows, calls of the first, of the second", crows.Length + ", " + crows[0].audio.played.Count + ", " + crows[1].audio.played.Count);
+        Show("crows, calls of the first, of the second", crows.Length, crows[0].audio.played.Count, crows[1].audio.played.Count);
         Show("last crow flying: model height", crows[8].transform.Find("model").localPosition.y);
         l.Step(100);
         for (int i = 0; i < crows.Length; i++)
-            Show("crow " + i + " on souvenir, idle, clip", l.trinkets.IndexOf(crows[i].target) + ", " + (crows[i].transform.position == crows[i].target.transform.position) + ", " + crows[i].isIdle + ", " + Clips(crows[i]));
+            Show("crow " + i + " on souvenir, idle, clip", l.trinkets.IndexOf(crows[i].target), crows[i].transform.position == crows[i].target.transform.position, crows[i].isIdle, Clips(crows[i]));
         l.Contact(crows[4], "OnTriggerEnter", l.player.collider);
         l.Step();
-        Show("crow 4 with the player near: souvenir, idle", l.trinkets.IndexOf(crows[4].target) + ", " + crows[4].isIdle);
+        Show("crow 4 with the player near: souvenir, idle", l.trinkets.IndexOf(crows[4].target), crows[4].isIdle);
         l.Contact(crows[4], "OnTriggerExit", l.player.collider);
         l.Contact(l.crowTriggerObject.GetComponent<CrowTrigger>(), "OnTriggerEnter", l.trinkets[4].collider);
         l.Step();
         Show("souvenir 4 met by the player's trigger: crows bound for it", Array.FindAll(crows, c => c.target == l.trinkets[4]).Length);
         l.Step(1200);
-        foreach (CrowNew c in crows)
-            Console.Write(l.trinkets.IndexOf(c.target) + " ");
-        Show("souvenirs after 24 s of roaming", "");
-        return l;
+        Show("calls, souvenirs after 24 s of roaming", crows.Sum(c => c.audio.played.Count), string.Join(" ", crows.Select(c => l.trinkets.IndexOf(c.target))));
     }
 
     public static CrowNew[] Crows() { return (CrowNew[])UnityEngine.Object.FindObjectsOfType(typeof(CrowNew)); }
@@ -317,38 +306,36 @@ public static class Program
         return a.current + " then " + string.Join(" ", a.queued);
     }
 
-    public static Level SingleCrow()
+    public static void SingleCrow()
     {
         Level l = Begin("13 Single crow");
         Animation a = l.singleCrowModel.GetComponent<Animation>();
         l.Enter(l.singleCrow);
-        Show("state, clip", l.singleCrow.getState() + ", " + a.current);
+        Show("state, clip", l.singleCrow.getState(), a.current);
         l.Step(10);
-        Show("at 48% of take-off: state, queued", l.singleCrow.getState() + ", " + string.Join(" ", a.queued));
+        Show("at 48% of take-off: state, queued", l.singleCrow.getState(), string.Join(" ", a.queued));
         l.Step(40);
         Show("crow at the last path point", l.singleCrowModel.transform.position);
         l.singleCrow.land();
-        Show("land: state, clip, queued", l.singleCrow.getState() + ", " + a.current + ", " + string.Join(" ", a.queued));
+        Show("land: state, clip, queued", l.singleCrow.getState(), a.current, string.Join(" ", a.queued));
         l.singleCrow.peck();
-        Show("peck: state, clip", l.singleCrow.getState() + ", " + a.current);
-        return l;
+        Show("peck: state, clip", l.singleCrow.getState(), a.current);
     }
 
-    public static Level Carry()
+    public static void Carry()
     {
         Level l = Begin("14 Carry");
         GameObject item = l.trinkets[9].gameObject;
         l.Contact(l.carry, "OnCollisionEnter", new Collision { gameObject = item });
         l.Step();
-        Show("carried at, collider", item.transform.position + ", " + item.collider.enabled);
+        Show("carried at, collider", item.transform.position, item.collider.enabled);
         l.carry.dropItem();
         l.player.transform.position = new Vector3(5, 0, 0);
         l.Step();
         Show("dropped, left at", item.transform.position);
-        return l;
     }
 
-    public static Level Push()
+    public static void Push()
     {
         Level l = Begin("15 Push");
         Rigidbody crate = l.pushable.rigidbody;
@@ -360,52 +347,47 @@ public static class Program
         Physics.gravity = new Vector3(0, 0, 10);
         l.Step();
         Show("gravity changed: crate woken", !crate.IsSleeping());
-        return l;
     }
 
-    public static Level ScriptedFall()
+    public static void ScriptedFall()
     {
         Level l = Begin("16 Scripted fall");
         l.player.rigidbody.velocity = new Vector3(0, -10, 0);
         l.Enter(l.scriptedFall);
-        Show("gravity, velocity", Physics.gravity + ", " + l.player.rigidbody.velocity.y);
-        Show("player at, trigger", l.player.transform.position + ", " + l.scriptedFall.collider.enabled);
+        Show("gravity, velocity", Physics.gravity, l.player.rigidbody.velocity.y);
+        Show("player at, trigger", l.player.transform.position, l.scriptedFall.collider.enabled);
         l.Step(20);
         Show("player up", l.player.transform.up);
         l.player.transform.position = Vector3.zero;
         l.Click("Reset");
         Show("checkpoint", l.player.transform.position);
-        return l;
     }
 
-    public static Level SkyboxZones()
+    public static void SkyboxZones()
     {
         Level l = Begin("17 Skybox zones");
         l.Enter(l.skyZone);
         l.Step(100);
-        Show("inside: tint, fog, fog start", RenderSettings.skybox.GetColor("_Tint") + ", " + RenderSettings.fogColor + ", " + RenderSettings.fogStartDistance);
+        Show("inside: tint, fog, fog start", RenderSettings.skybox.GetColor("_Tint"), RenderSettings.fogColor, RenderSettings.fogStartDistance);
         l.Contact(l.skyZone, "OnTriggerExit", l.player.collider);
         l.Step(100);
         Show("outside: fog start", RenderSettings.fogStartDistance);
         l.skyZone.gameObject.SendMessage("OnApplicationQuit");
-        Show("on quit: tint, fog start", RenderSettings.skybox.GetColor("_Tint") + ", " + RenderSettings.fogStartDistance);
-        return l;
+        Show("on quit: tint, fog start", RenderSettings.skybox.GetColor("_Tint"), RenderSettings.fogStartDistance);
     }
 
-    public static Level SkyAndHaze()
+    public static void SkyAndHaze()
     {
         Level l = Begin("18 Sky and haze");
         l.Step(10);
         Show("sky turned", l.god.transform.rotation);
         Show("haze", l.haze.particleSystem.startColor);
-        return l;
     }
 
-    public static Level ImpactSounds()
+    public static void ImpactSounds()
     {
         Level l = Begin("19 Impact sounds");
         l.Contact(l.impact, "OnCollisionEnter", new Collision { gameObject = l.player });
         Show("played", l.impact.audio.played[0].name);
-        return l;
     }
 }

@@ -13,12 +13,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool isPlaying;
         /// <summary>Every clip played, in order.</summary>
         public List<AudioClip> played = new List<AudioClip>();
 
-        public void Play() { isPlaying = true; played.Add(clip); }
-        public void Stop() { isPlaying = false; }
+        public void Play() { played.Add(clip); }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { played.Add(clip); }
         internal override Component Copy() { AudioSource a = (AudioSource)base.Copy(); a.played = new List<AudioClip>(); return a; }
