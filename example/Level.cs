@@ -113,7 +113,7 @@ public class Level
         director = directorObject.AddComponent<CrowDirector>();
         director.giantCrow = Make("Giant Crow", directorObject.transform, Vector3.zero).AddComponent<SkinnedMeshRenderer>();
         GameObject crow = Make("Crow", null, Vector3.zero);
-        prefab(crow);
+        Prefab(crow);
         director.crowPrefab = crow.AddComponent<CrowNew>();
         crow.AddComponent<AudioSource>().clip = Clip("caw");
         crow.AddComponent<BoxCollider>();
@@ -197,7 +197,7 @@ public class Level
     }
 
     /// <summary>A prefab stays inactive: it is only copied by Instantiate.</summary>
-    void prefab(GameObject g) { roots.Remove(g); }
+    void Prefab(GameObject g) { roots.Remove(g); }
 
     GameObject Box(string name, Vector3 position, Vector3 size, Quaternion rotation)
     {
@@ -213,7 +213,7 @@ public class Level
     SurfaceTester MakeSurfaceTester()
     {
         GameObject g = Make("SurfaceTester", null, Vector3.zero);
-        prefab(g);
+        Prefab(g);
         SurfaceTester t = g.AddComponent<SurfaceTester>();
         Transform[] projectors = new Transform[2];
         for (int i = 0; i < 2; i++)

@@ -121,16 +121,19 @@ public static class Program
     public static void GravitySwitch()
     {
         Level l = Begin("4 Gravity switch");
+        Rigidbody piece = l.puzzle.transform.Find("Piece").rigidbody;
+        l.Enter(l.puzzle);
         l.Step();
         l.TouchProbes(false);
         l.Step();
         l.pushable.rigidbody.Sleep();
+        piece.Sleep();
         l.Click("Fire1");
         Show("gravity, its length", Physics.gravity, Physics.gravity.magnitude);
         Show("velocity after the impulse", l.player.rigidbody.velocity);
         Show("shift sound", Last(l.effects));
         Show("player up", l.player.transform.up);
-        Show("crate woken", !l.pushable.rigidbody.IsSleeping());
+        Show("puzzle piece, crate woken", !piece.IsSleeping(), !l.pushable.rigidbody.IsSleeping());
         l.Fly(new Vector3(0, 1.6f, 20), 20);
         Show("landing sound (OnLandedShift)", Last(l.effects));
         l.player.transform.position = new Vector3(0, 1.6f, 15);
@@ -138,6 +141,8 @@ public static class Program
         Vector3 gravity = Physics.gravity;
         l.Click("Fire1");
         Show("released airborne: sound, gravity kept", Last(l.effects), Physics.gravity == gravity);
+        l.Click("Reset");
+        Show("checkpoint saved at the shift", l.player.transform.position);
 
         l = Begin("4 Gravity switch");
         l.vvvvvv.newShiftMode = false;
