@@ -8,19 +8,18 @@ using UnityEngine;
 /// </summary>
 public class Level
 {
-    public const float FrameTime = 0.02f;
-    public const int Geometry = 8;
+    const float FrameTime = 0.02f;
+    const int Geometry = 8;
 
-    public GameObject player, cam, crowTriggerObject, tiltedFloor, wall, pushable;
+    public GameObject player, cam, crowTriggerObject, tiltedFloor, pushable;
     public Logic logic;
     public FPSWalker walker;
     public Vvvvvv vvvvvv;
-    public MouseLook lookX, lookY;
+    public MouseLook lookY;
     public PlayerEffects effects;
     public carryItems carry;
     public GUIText narrativeText;
     public GUITexture crosshair;
-    public SurfaceTester testerPrefab;
     public List<trinketCollector> trinkets = new List<trinketCollector>();
     public TrinketLineHelper lineHelper;
     public CrowDirector director;
@@ -57,7 +56,7 @@ public class Level
 
         // Floor and walls: the ray and ground masks both take the geometry layer.
         Box("Floor", new Vector3(0, -.5f, 0), new Vector3(500, 1, 500), Quaternion.identity);
-        wall = Box("Wall", new Vector3(0, 10, 20.5f), new Vector3(60, 20, 1), Quaternion.identity);
+        Box("Wall", new Vector3(0, 10, 20.5f), new Vector3(60, 20, 1), Quaternion.identity);
         tiltedFloor = Box("Tilted Floor", new Vector3(40, .5f, 0), new Vector3(10, 1, 10), Quaternion.Euler(0, 0, 5));
 
         pushable = Make("Crate", null, new Vector3(3, .5f, 3));
@@ -65,7 +64,7 @@ public class Level
         pushable.AddComponent<Rigidbody>();
         pushable.AddComponent<BoxCollider>();
 
-        testerPrefab = MakeSurfaceTester();
+        SurfaceTester testerPrefab = MakeSurfaceTester();
 
         player = Make("Player", null, Vector3.zero);
         player.tag = "Player";
@@ -80,8 +79,7 @@ public class Level
         vvvvvv.surfaceTesterPrefab = testerPrefab;
         vvvvvv.linePts = new Vector3[5];
         walker = player.AddComponent<FPSWalker>();
-        lookX = player.AddComponent<MouseLook>();
-        lookX.axes = MouseLook.RotationAxes.MouseX;
+        player.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
         player.AddComponent<PushRigidbodies>();
         player.AddComponent<LineRenderer>();
         carry = player.AddComponent<carryItems>();

@@ -305,7 +305,7 @@ public static class Program
 
     public static CrowNew[] Crows() { return (CrowNew[])UnityEngine.Object.FindObjectsOfType(typeof(CrowNew)); }
 
-    public static string Clips(CrowNew crow)
+    static string Clips(CrowNew crow)
     {
         Animation a = crow.transform.Find("model").animation;
         return a.current + " then " + string.Join(" ", a.queued);
