@@ -95,5 +95,5 @@ public class MouseLook : MonoBehaviour
     /// Syncs the stored pitch with the current one when re-enabled, e.g. after another script set
     /// the camera angle.
     /// </summary>
-    void OnEnable() { rotationY = -transform.localEulerAngles.x; }
+    void OnEnable() { rotationY = -transform.localEulerAngles.x; if (rotationY < -180) rotationY += 360; }
 }

@@ -13,6 +13,10 @@ public class SkyboxTrigger : MonoBehaviour
     static float defaultFogEnd;
     static Color defaultSky;
     static Color defaultFog;
+    /// <summary>
+    /// How many triggers hold the player; while any does, the others leave the scene to it.
+    /// </summary>
+    static int triggersHoldingPlayer;
 
     public Color localSky;
     public Color localFog;
@@ -46,13 +50,19 @@ public class SkyboxTrigger : MonoBehaviour
     void OnTriggerEnter(Collider c)
     {
         if (c.tag == "Player")
+        {
             playerInside = true;
+            triggersHoldingPlayer++;
+        }
     }
 
     void OnTriggerExit(Collider c)
     {
         if (c.tag == "Player")
+        {
             playerInside = false;
+            triggersHoldingPlayer--;
+        }
     }
 
     // Update is called once per frame
@@ -69,9 +79,9 @@ public class SkyboxTrigger : MonoBehaviour
         }
         else
         {
-            // Runs only while the fog start is away from its default, so the scene stops being
-            // touched once it's back.
-            if (RenderSettings.fogStartDistance != defaultFogStart)
+            // Runs only while no trigger holds the player and the fog start is away from its
+            // default, so the scene stops being touched once it's back.
+            if (triggersHoldingPlayer == 0 && RenderSettings.fogStartDistance != defaultFogStart)
             {
                 RenderSettings.skybox.SetColor("_Tint", Color.Lerp(RenderSettings.skybox.GetColor("_Tint"), defaultSky, Time.deltaTime / speed));
                 RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, defaultFog, Time.deltaTime / speed);

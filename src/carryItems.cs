@@ -17,6 +17,8 @@ public class carryItems : MonoBehaviour
 
     public void dropItem()
     {
+        if (carriedItem != null)
+            carriedItem.collider.enabled = true;
         carriedItem = null;
     }
 

@@ -89,6 +89,10 @@ public class JobTests
         l.lookY.enabled = false;
         l.lookY.enabled = true;
         Assert.Equal(-30, l.lookY.rotationY, 3);
+        l.cam.transform.localEulerAngles = new Vector3(-30, 0, 0);
+        l.lookY.enabled = false;
+        l.lookY.enabled = true;
+        Assert.Equal(30, l.lookY.rotationY, 3);
     }
 
     [Fact]
@@ -428,6 +432,7 @@ public class JobTests
         Near(new Vector3(1, 0, 2), item.transform.position);
         Assert.False(item.collider.enabled);
         l.carry.dropItem();
+        Assert.True(item.collider.enabled);
         l.player.transform.position = new Vector3(5, 0, 0);
         l.Step();
         Near(new Vector3(1, 0, 2), item.transform.position);
@@ -479,9 +484,10 @@ public class JobTests
     public void SkyboxZones_EaseInsideBackOutsideAndRestoreOnQuit()
     {
         Level l = Start();
+        new GameObject("Other Zone").AddComponent<SkyboxTrigger>();
         l.Enter(l.skyZone);
         l.Step(100);
-        Assert.InRange(RenderSettings.fogStartDistance, 20, 30);
+        Assert.InRange(RenderSettings.fogStartDistance, 23, 30);
         Assert.True(RenderSettings.skybox.GetColor("_Tint").r > .6f);
         l.Contact(l.skyZone, "OnTriggerExit", l.player.collider);
         l.Step(100);
