@@ -265,7 +265,8 @@ public class Vvvvvv : MonoBehaviour
 
     public void destroyScript()
     {
-        Destroy(surfaceTesterCurrent);
+        if (surfaceTesterCurrent)
+            Destroy(surfaceTesterCurrent.gameObject);
     }
 
     /// <summary>

@@ -45,7 +45,9 @@ public class narrativeActivate : MonoBehaviour {
 	IEnumerator hideTextAfter(float seconds)
 	{
 		yield return new WaitForSeconds(seconds);
-		textComp.enabled = false;
+		// Another point may have put its own line up since.
+		if (textComp.text == narrativeTextLine)
+			textComp.enabled = false;
 		// Destroys the narrative point, so each line is shown only once.
 		Destroy (this.gameObject);
 	}
