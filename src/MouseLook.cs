@@ -95,5 +95,14 @@ public class MouseLook : MonoBehaviour
     /// Syncs the stored pitch with the current one when re-enabled, e.g. after another script set
     /// the camera angle.
     /// </summary>
-    void OnEnable() { rotationY = -transform.localEulerAngles.x; if (rotationY < -180) rotationY += 360; }
+    void OnEnable()
+    {
+        // Euler angles run 0..360, so a view tilted up reads near 360.
+        rotationY = -transform.localEulerAngles.x;
+        if (rotationY < -180)
+            rotationY += 360;
+        // Inverted, the Y-only mode sets the pitch without the negation.
+        if (invertY)
+            rotationY = -rotationY;
+    }
 }

@@ -93,6 +93,12 @@ public class JobTests
         l.lookY.enabled = false;
         l.lookY.enabled = true;
         Assert.Equal(30, l.lookY.rotationY, 3);
+        l.Click("Invert Y");
+        l.cam.transform.localEulerAngles = new Vector3(30, 0, 0);
+        l.lookY.enabled = false;
+        l.lookY.enabled = true;
+        l.Step();
+        Assert.Equal(30, l.cam.transform.localEulerAngles.x, 2);
     }
 
     [Fact]
