@@ -26,7 +26,7 @@ public class FootstepsHeadbob : MonoBehaviour
             float waveslice = Mathf.Sin(timer);
 
             // Phase advances bobbingSpeed × 2π per second, so 2 bob cycles per second.
-            timer = (timer + ((Time.deltaTime * bobbingSpeed) * 6.28318548f));
+            timer = (timer + ((Time.deltaTime * bobbingSpeed) * 2 * Mathf.PI));
             if ((controller.velocity.sqrMagnitude <= 1) || !fpsW.grounded)
             {
                     // Resets only near a zero crossing, so stopping doesn't make the camera jump.

@@ -37,7 +37,7 @@ public class PlayerEffects : MonoBehaviour
 
         // Two bob cycles per second; the reset below waits for a zero crossing so the camera
         // doesn't snap.
-        timer = (timer + ((Time.deltaTime * bobbingSpeed) * 6.28318548f));
+        timer = (timer + ((Time.deltaTime * bobbingSpeed) * 2 * Mathf.PI));
         if ((fpsW.rigidbody.velocity.sqrMagnitude <= 1) || !fpsW.grounded)
         {
             if (Mathf.Abs(waveslice) < 0.1f)

@@ -159,7 +159,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float Deg2Rad = (float)(Math.PI / 180), Rad2Deg = (float)(180 / Math.PI);
+        public const float PI = (float)Math.PI, Deg2Rad = (float)(Math.PI / 180), Rad2Deg = (float)(180 / Math.PI);
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
