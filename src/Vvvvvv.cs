@@ -92,7 +92,7 @@ public class Vvvvvv : MonoBehaviour
     {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         rayHit = new RaycastHit();
-        bool hit = Physics.Raycast(ray, out rayHit, rayRange, rayMask);
+        Physics.Raycast(ray, out rayHit, rayRange, rayMask);
     }
 
     public SurfaceTester getSurfaceTester() { return surfaceTesterCurrent; }
