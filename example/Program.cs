@@ -3,21 +3,21 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Plays each job of the level in turn through the scripts, on a fresh level each, and prints what
+/// Plays each feature of the level in turn through the scripts, on a fresh level each, and prints what
 /// the scripts computed. The host sets input, delivers contacts and moves the player where the
 /// physics engine would; public calls that no script makes are made as another script would.
 /// </summary>
 public static class Program
 {
-    static string job;
+    static string feature;
 
-    static void Show(string what, params object[] values) { Console.WriteLine("[" + job + "] " + what + ": " + string.Join(", ", values)); }
+    static void Show(string what, params object[] values) { Console.WriteLine("[" + feature + "] " + what + ": " + string.Join(", ", values)); }
 
     static string Last(Component c) { return c.audio.played.Last().name; }
 
     static Level Begin(string name)
     {
-        job = name;
+        feature = name;
         Level l = new Level();
         l.Step();
         return l;
@@ -25,16 +25,16 @@ public static class Program
 
     public static void Main()
     {
-        Action[] jobs = { Walk, MouseLook, Aim, GravitySwitch, FloorAlignment, PlayerEffects, FootstepsHeadbob,
+        Action[] features = { Walk, MouseLook, Aim, GravitySwitch, FloorAlignment, PlayerEffects, FootstepsHeadbob,
             Checkpoints, Souvenirs, NarrativeText, Puzzles, CrowFlock, SingleCrow, Carry, Push, ScriptedFall,
             SkyboxZones, SkyAndHaze, ImpactSounds };
-        foreach (Action a in jobs)
+        foreach (Action a in features)
             a();
     }
 
     public static void Walk()
     {
-        Level l = Begin("1 Walk");
+        Level l = Begin("Walk");
         Input.SetAxis("Vertical", 1);
         Input.SetAxis("Horizontal", -.5f);
         l.Step();
@@ -53,7 +53,7 @@ public static class Program
 
     public static void MouseLook()
     {
-        Level l = Begin("2 Mouse look");
+        Level l = Begin("Mouse look");
         Input.SetAxis("Mouse X", 2);
         Input.SetAxis("Mouse Y", 2);
         l.Step();
@@ -81,7 +81,7 @@ public static class Program
 
     public static void Aim()
     {
-        Level l = Begin("3 Aim");
+        Level l = Begin("Aim");
         l.Step();
         SurfaceTester tester = l.vvvvvv.getSurfaceTester();
         Show("reticule position, facing", tester.transform.position, tester.transform.forward);
@@ -120,7 +120,7 @@ public static class Program
 
     public static void GravitySwitch()
     {
-        Level l = Begin("4 Gravity switch");
+        Level l = Begin("Gravity switch");
         Rigidbody piece = l.puzzle.transform.Find("Piece").rigidbody;
         l.Enter(l.puzzle);
         l.Step();
@@ -144,7 +144,7 @@ public static class Program
         l.Click("Reset");
         Show("checkpoint saved at the shift", l.player.transform.position);
 
-        l = Begin("4 Gravity switch");
+        l = Begin("Gravity switch");
         l.vvvvvv.newShiftMode = false;
         l.Step();
         l.TouchProbes(false);
@@ -159,7 +159,7 @@ public static class Program
 
     public static void FloorAlignment()
     {
-        Level l = Begin("5 Floor alignment");
+        Level l = Begin("Floor alignment");
         l.player.transform.position = new Vector3(40, 1, 0);
         l.Step(20);
         Show("player up, floor up", l.player.transform.up, l.tiltedFloor.transform.up);
@@ -168,7 +168,7 @@ public static class Program
 
     public static void PlayerEffects()
     {
-        Level l = Begin("6 Player effects");
+        Level l = Begin("Player effects");
         Input.SetAxis("Vertical", 1);
         float low = 9, high = -9;
         for (int i = 0; i < 40; i++)
@@ -192,7 +192,7 @@ public static class Program
 
     public static void FootstepsHeadbob()
     {
-        Level l = Begin("7 Footsteps head bob");
+        Level l = Begin("Footsteps head bob");
         float low = 9, high = -9;
         for (int i = 0; i < 40; i++)
         {
@@ -207,7 +207,7 @@ public static class Program
 
     public static void Checkpoints()
     {
-        Level l = Begin("8 Checkpoints");
+        Level l = Begin("Checkpoints");
         l.player.transform.position = l.savePoint.transform.position;
         l.player.transform.Rotate(new Vector3(0, 90, 0));
         l.Enter(l.savePoint);
@@ -223,7 +223,7 @@ public static class Program
 
     public static void Souvenirs()
     {
-        Level l = Begin("9 Souvenirs");
+        Level l = Begin("Souvenirs");
         trinketCollector t = l.trinkets[0];
         Physics.gravity = new Vector3(-10, 0, 0);
         l.Step(25);
@@ -247,7 +247,7 @@ public static class Program
 
     public static void NarrativeText()
     {
-        Level l = Begin("10 Narrative text");
+        Level l = Begin("Narrative text");
         Light light = l.narrative.GetComponent<Light>();
         AudioSource sound = l.narrative.audio;
         l.narrative.savePosition = true;
@@ -266,7 +266,7 @@ public static class Program
 
     public static void Puzzles()
     {
-        Level l = Begin("11 Puzzles");
+        Level l = Begin("Puzzles");
         Rigidbody piece = l.puzzle.transform.Find("Piece").rigidbody;
         Vector3 start = piece.transform.position;
         Show("piece hangs: useGravity", piece.useGravity);
@@ -280,7 +280,7 @@ public static class Program
 
     public static void CrowFlock()
     {
-        Level l = Begin("12 Crow flock");
+        Level l = Begin("Crow flock");
         l.Enter(l.director);
         Show("burst: sound, trigger, particles", l.director.audio.played.Count, l.director.collider.enabled, l.director.particleSystem.isPlaying);
         l.Step(51);
@@ -313,7 +313,7 @@ public static class Program
 
     public static void SingleCrow()
     {
-        Level l = Begin("13 Single crow");
+        Level l = Begin("Single crow");
         Animation a = l.singleCrowModel.GetComponent<Animation>();
         l.Enter(l.singleCrow);
         Show("state, clip", l.singleCrow.getState(), a.current);
@@ -329,7 +329,7 @@ public static class Program
 
     public static void Carry()
     {
-        Level l = Begin("14 Carry");
+        Level l = Begin("Carry");
         GameObject item = l.trinkets[9].gameObject;
         l.Contact(l.carry, "OnCollisionEnter", new Collision { gameObject = item });
         l.Step();
@@ -342,7 +342,7 @@ public static class Program
 
     public static void Push()
     {
-        Level l = Begin("15 Push");
+        Level l = Begin("Push");
         Rigidbody crate = l.pushable.rigidbody;
         l.Contact(l.carry, "OnControllerColliderHit", new ControllerColliderHit { collider = crate.collider, moveDirection = new Vector3(0, -1, 0) });
         Show("hit from above: velocity", crate.velocity);
@@ -356,7 +356,7 @@ public static class Program
 
     public static void ScriptedFall()
     {
-        Level l = Begin("16 Scripted fall");
+        Level l = Begin("Scripted fall");
         l.player.rigidbody.velocity = new Vector3(0, -10, 0);
         l.Enter(l.scriptedFall);
         Show("gravity, velocity", Physics.gravity, l.player.rigidbody.velocity.y);
@@ -370,7 +370,7 @@ public static class Program
 
     public static void SkyboxZones()
     {
-        Level l = Begin("17 Skybox zones");
+        Level l = Begin("Skybox zones");
         l.Enter(l.skyZone);
         l.Step(100);
         Show("inside: tint, fog, fog start", RenderSettings.skybox.GetColor("_Tint"), RenderSettings.fogColor, RenderSettings.fogStartDistance);
@@ -383,7 +383,7 @@ public static class Program
 
     public static void SkyAndHaze()
     {
-        Level l = Begin("18 Sky and haze");
+        Level l = Begin("Sky and haze");
         l.Step(10);
         Show("sky turned", l.god.transform.rotation);
         Show("haze", l.haze.particleSystem.startColor);
@@ -391,7 +391,7 @@ public static class Program
 
     public static void ImpactSounds()
     {
-        Level l = Begin("19 Impact sounds");
+        Level l = Begin("Impact sounds");
         l.Contact(l.impact, "OnCollisionEnter", new Collision { gameObject = l.player });
         Show("played", l.impact.audio.played[0].name);
     }

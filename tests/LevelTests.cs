@@ -6,10 +6,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A test a job of shared/JOBS.md, through the level as the program joins the scripts, then the rules
-/// and branches those jobs rest on.
+/// A test a feature of the game, through the level as the program joins the scripts, then the rules
+/// and branches those features rest on.
 /// </summary>
-public class JobTests
+public class LevelTests
 {
     static Level Start()
     {
