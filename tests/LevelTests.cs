@@ -6,8 +6,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A test a feature of the game, through the level as the program joins the scripts, then the rules
-/// and branches those features rest on.
+/// One test for each feature of the game, through the level as the program joins the scripts, then
+/// the rules and branches those features rest on.
 /// </summary>
 public class LevelTests
 {
